@@ -1,0 +1,30 @@
+using UnityEngine;
+using System;
+using System.Text;
+using System.Security.Cryptography;
+using P31RestKit;
+
+[NotConverted]
+[NotRenamed]
+public static class MD5Wrapper
+{
+	[NotRenamed]
+	public static string Md5Sum (string strToEncrypt)
+	{
+		UTF8Encoding ue = new UTF8Encoding ();
+		byte[] bytes = ue.GetBytes (strToEncrypt);
+		
+		// hash bytes
+		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider ();
+		byte[] hashBytes = md5.ComputeHash (bytes);
+		
+		// Convert the hashed bytes to a string (base 16)
+		string hashString = "";
+		
+		for (int i = 0; i < hashBytes.Length; i++) {
+			hashString += Convert.ToString (hashBytes [i], 16).PadLeft (2, '0');
+		}
+		
+		return hashString.PadLeft (32, '0');
+	}
+}

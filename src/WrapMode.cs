@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum WRAPMODE
+{
+	ONCE,
+	LOOP,
+	LOOPFOREVER,
+	PINGPONG,
+	PINGPONGFOREVER,
+	END
+}
