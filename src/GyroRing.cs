@@ -15,7 +15,7 @@ public struct RotationAnimationData {
 }
 
 public class GyroRing : MonoBehaviour {
-	public event SimpleEventHandler OnMustEvaluate;
+	public event OnSimpleEventHandler OnMustEvaluate;
 
 	#region GESTURE SYSTEM
 	public int _RingId;

@@ -701,9 +701,9 @@ public class MainMenuManager3D : MonoBehaviour {
 		productIds.Add(new IAPProduct("preleveltesla_6", "3 Level Teslas", "0.99", "Buy 3 Level Teslas which places a tesla at the start of your level", "USD"));
 		productIds.Add(new IAPProduct("movesbooster_6", "10 Moves", "0.99", "Buy 10 Moves which you can use freely during your game.", "USD"));
 		productIds.Add(new IAPProduct("popbooster_6", "3 Poppers", "0.99", "Buy 3 Poppers which allow you to pop orbs on the game board.", "USD"));
-		productIds.Add(new IAPProduct("shufflebooster_6 ", "3 Super Shuffles", "0.99", "Buy 3 Shuffles which you can use throughout your game.", "USD"));
-		productIds.Add(new IAPProduct("teslabooster_6 ", "3 Teslas", "0.99", "Buy 3 Teslas which you can place freely on the game board.", "USD"));
-		productIds.Add(new IAPProduct("timebooster_30 ", "30 seconds", "0.99", "Buy 30 more seconds to help finish your game.", "USD"));
+		productIds.Add(new IAPProduct("shufflebooster_6", "3 Super Shuffles", "0.99", "Buy 3 Shuffles which you can use throughout your game.", "USD"));
+		productIds.Add(new IAPProduct("teslabooster_6", "3 Teslas", "0.99", "Buy 3 Teslas which you can place freely on the game board.", "USD"));
+		productIds.Add(new IAPProduct("timebooster_30", "30 seconds", "0.99", "Buy 30 more seconds to help finish your game.", "USD"));
 		return productIds;
 	}
 	
@@ -1176,7 +1176,7 @@ public class MainMenuManager3D : MonoBehaviour {
 
 				if(starsEarned > 0)
 				{
-					_RewardManager.AddStars(starsEarned);
+					_RewardManager.AddStars(starsEarned, starsEarned);
 				}
 				
 				SaveDataHandler.SaveSettings();

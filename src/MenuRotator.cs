@@ -9,4 +9,12 @@ public class MenuRotator : MonoBehaviour {
     void Start () {
 	
 	}
+
+    void Update () {
+		_AlternateRotation.x = Mathf.Cos(Time.time * _RotationSpeeds.x) * _RotationRange.x;
+		_AlternateRotation.y = Mathf.Cos(Time.time * _RotationSpeeds.y) * _RotationRange.y;
+		_AlternateRotation.z = Mathf.Cos(Time.time * _RotationSpeeds.z) * _RotationRange.z;
+
+		transform.rotation = Quaternion.Euler(_StartRotation + _AlternateRotation);
+	}
 }

@@ -118,6 +118,14 @@ public static class ObjectExtender
 		return anim;
 	}
 	
+	public static ObjectAnimator PlayLocalRotateAnimation (this GameObject pTarget, Vector3 pFrom, Vector3 pTo, float pTime, float pDelay, ANIMATIONTYPE pAnimType, WRAPMODE pWrapMode, float pWrapDeltaTime)
+	{
+		RotateAnimatorHandler anim = pTarget.AddComponent<RotateAnimatorHandler>();
+		anim.SetAnimData (pTime, pDelay, pAnimType, pWrapMode, pWrapDeltaTime, 0);
+		anim.RotateAnimation (pFrom, pTo, false);
+		return anim;
+	}
+	
 	public static ObjectAnimator PlayLocalRotateAnimation (this GameObject pTarget, Vector3 pTo, float pTime, float pDelay, ANIMATIONTYPE pAnimType)
 	{
 		RotateAnimatorHandler anim = pTarget.AddComponent<RotateAnimatorHandler>();

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public enum WRAPMODE
 {
+	none,
 	ONCE,
 	LOOP,
 	LOOPFOREVER,

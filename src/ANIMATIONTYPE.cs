@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public enum ANIMATIONTYPE
+{
+	linear,
+	easeInSine,
+	easeOutSine,
+	easeInOutSine,
+	easeInCubic,
+	easeInQuint,
+	easeOutQuint,
+	easeInBack,
+	easeOutBack
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ELEMENTTYPE
+{
+	RED,
+	GREEN,
+	BLUE,
+	END
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum FlipDirection
+{
+	Horizontal,
+	Vertical,
+	Random
+}

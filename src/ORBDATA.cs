@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ORBDATA
+{
+	N,
+	L,
+	T,
+	B
+}
