@@ -108,9 +108,12 @@ public static class Scenes
 
 	static void BuildGameLevel()
 	{
-		MainCamera(Vector3.zero, Vector3.zero);
-		Root<GameBuilder>("GameBuilder", new Vector3(0, -100, 0));
+		// The board lies flat under the camera.
+		MainCamera(new Vector3(0, 30, 0), new Vector3(90, 0, 0));
+		Root<GameBuilder>("GameBuilder", Vector3.zero);
 		MainMenuManager3D menu = Menu();
+		menu._MainContainer = new GameObject("_MainContainer");
+		menu._MainContainer.SetActive(false);
 		int[] boosterIds = { 0, 1, 2, 3, 7, 10, 11, 12, 13 };
 		Transform panel = new GameObject("Panel").transform;
 		menu._PanelBoosters = new BoosterButton[boosterIds.Length];
