@@ -42,11 +42,15 @@ public static class Scenes
 		return camera;
 	}
 
-	// The menu screens of both scenes and the purchase waiting screen with its continue button.
+	// The menu screens of both scenes and the purchase waiting screen, hidden, with its text and continue button.
 	static MainMenuManager3D Menu()
 	{
 		PurchaseWaitingScreen waiting = Root<PurchaseWaitingScreen>("PurchaseWaitingScreen", Vector3.zero);
-		waiting._ContinueButton = Child<GameObjectButton>("IAPContinueButton", waiting, new Vector3(-100, 0, 10));
+		waiting._GameObject = new GameObject("_GameObject");
+		waiting._GameObject.transform.parent = waiting.transform;
+		waiting._Text = Child<Fake3DTextmesh>("_Text", waiting._GameObject.transform, new Vector3(-100, 3, 10));
+		waiting._ContinueButton = Child<GameObjectButton>("IAPContinueButton", waiting._GameObject.transform, new Vector3(-100, 0, 10));
+		waiting._GameObject.SetActive(false);
 		Root<RewardManager>("RewardManager", Vector3.zero);
 		return Root<MainMenuManager3D>("MainMenuManager3D", Vector3.zero);
 	}
@@ -54,7 +58,11 @@ public static class Scenes
 	static void BuildMainMenu()
 	{
 		MainCamera(Vector3.zero, Vector3.zero);
-		Menu();
+		MainMenuManager3D menu = Menu();
+		// On screen at the start: the main menu; the map's home button shows with the map.
+		menu._MainContainer = new GameObject("_MainContainer");
+		menu._MapHomeButton = Root<GameObjectButton>("_MapHomeButton", new Vector3(-100, -3, 10));
+		menu._MapHomeButton.gameObject.SetActive(false);
 
 		// The map lies behind the menu camera, seen by its own camera.
 		Camera mapCamera = Root<Camera>("MapCamera", new Vector3(0, 0, -20));
