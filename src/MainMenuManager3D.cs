@@ -205,6 +205,7 @@ public class MainMenuManager3D : MonoBehaviour {
     
 	void CheckIdleTime()
 	{
+		_IdleTime += Time.deltaTime;
 		if(Input.anyKey)
 		{
 			_IdleTime = 0;
