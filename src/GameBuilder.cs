@@ -740,10 +740,7 @@ public class GameBuilder : MonoBehaviour
 			}
 			SaveDataHandler.SaveSettings();
 
-			if (gained > 0)
-			{
-				_MainMenu._RewardManager.AddStars(gained, stars);
-			}
+			_MainMenu._RewardManager.AddStars(gained, stars);
 			_MainMenu.UpdatePostGameStars(stars);
 			ShowPostGame(true, stars);
 			_MainMenu.ShowRobotVictory();
