@@ -7,9 +7,6 @@ public class Fake3DTextmesh : MonoBehaviour
 	private const float _LayerDepth = 0.05f;
 	private const float _LayerShade = 0.5f;
 	
-	public TextAlignment _Alignment = TextAlignment.Center;
-	public TextAnchor _Anchor = TextAnchor.MiddleCenter;
-	
 	private TextMesh[] _Layers;
 	private string _Text = string.Empty;
 	private Color _Color = Color.white;
@@ -76,8 +73,11 @@ public class Fake3DTextmesh : MonoBehaviour
 	
 	public void SetAlignment(TextAlignment pAlignment, TextAnchor pAnchor)
 	{
-		_Alignment = pAlignment;
-		_Anchor = pAnchor;
+		for(int i = 0; i < Layers.Length; ++i)
+		{
+			Layers[i].alignment = pAlignment;
+			Layers[i].anchor = pAnchor;
+		}
 	}
 	
 	public void ClearAnimations()

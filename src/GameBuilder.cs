@@ -63,6 +63,9 @@ public class GameBuilder : MonoBehaviour
 		_Music.loop = true;
 		_Music.mute = !SaveDataHandler.Data.MusicOn;
 		_Music.Play();
+
+		// after the menu's Start, which takes the robot's bottom position
+		_MainMenu.Invoke("ShowRobot", 0);
 	}
 
 	public void ToggleMusic(bool pEnable)
@@ -370,6 +373,13 @@ public class GameBuilder : MonoBehaviour
 
 	void RotateCompleted()
 	{
+		if (_Data.IsCircular)
+		{
+			foreach(GameOrb orb in _Orbs)
+			{
+				orb.CheckLaserOrbitRotation();
+			}
+		}
 		StartCoroutine(EvaluateSequence(null, 0));
 	}
 
@@ -476,6 +486,10 @@ public class GameBuilder : MonoBehaviour
 					if (length <= 5)
 					{
 						_Combos[length - 3]++;
+					}
+					if (length >= 4)
+					{
+						_MainMenu.ShowSheep();
 					}
 					for(int j = i; j < i + length; j++)
 					{
@@ -662,14 +676,16 @@ public class GameBuilder : MonoBehaviour
 
 		for(int i = 0; i < _GoalIds.Count && i < _GoalButtons.Length; i++)
 		{
+			string count = Mathf.Min(GetGoalProgress(i), _GoalAmounts[i]) + "/" + _GoalAmounts[i];
 			if (_GoalIds[i] == 16)
 			{
-				_GoalButtons[i].SetText(CountShields().ToString());
+				count = CountShields().ToString();
 			}
-			else
+			if (_GoalButtons[i]._TextMesh.Text != string.Empty && _GoalButtons[i]._TextMesh.Text != count)
 			{
-				_GoalButtons[i].SetText(Mathf.Min(GetGoalProgress(i), _GoalAmounts[i]) + "/" + _GoalAmounts[i]);
+				_GoalButtons[i].StartCoroutine("ScaleAnimation");
 			}
+			_GoalButtons[i].SetText(count);
 			_GoalButtons[i].ToggleCompletion(IsGoalMet(i));
 		}
 	}
@@ -738,9 +754,9 @@ public class GameBuilder : MonoBehaviour
 			{
 				SaveDataHandler.Data.Lives++;
 			}
-			SaveDataHandler.SaveSettings();
 
 			_MainMenu._RewardManager.AddStars(gained, stars);
+			SaveDataHandler.SaveSettings();
 			_MainMenu.UpdatePostGameStars(stars);
 			ShowPostGame(true, stars);
 			_MainMenu.ShowRobotVictory();
@@ -774,6 +790,7 @@ public class GameBuilder : MonoBehaviour
 
 		_MainMenu.UpdatePostGameStars(0);
 		ShowPostGame(false, 0);
+		_MainMenu.HideRobot();
 		_MainMenu.ShowFish();
 	}
 

@@ -92,10 +92,13 @@ public static class SaveDataHandler
 	
 	public static void loadFromServer(string pUserId)
 	{
-		if(ServerURL == string.Empty)
-			return;
-		
 		MainMenuManager3D menu = GameObject.FindObjectOfType(typeof(MainMenuManager3D)) as MainMenuManager3D;
+		if(ServerURL == string.Empty)
+		{
+			menu.dataLoadComplete();
+			return;
+		}
+		
 		menu.StartCoroutine(LoadFromServerSequence(menu, ServerURL + pUserId + "/" + _FileName));
 	}
 	
@@ -107,6 +110,7 @@ public static class SaveDataHandler
 		if(download.error != null)
 		{
 			Debug.LogError("Could not load the save from the server: " + download.error);
+			pMenu.dataLoadComplete();
 			yield break;
 		}
 		

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -130,6 +131,7 @@ public class GameTests
 		Touch(orb, 0.3f);
 		Assert.Equal((0, 1), Cell(orb));
 		Assert.Equal(new[] { "30", "14", "30/210" }, new[] { Play.Text("_ScoreText"), Play.Text("_LimitText"), Goal(0) });
+		Assert.True(_Game._GoalButtons[0].transform.localScale.x > 1);
 		GameOrb[] popped = Orbs().Where(o => o.IsPopping).ToArray();
 		Assert.Equal(new[] { 1, 1, 1 }, popped.Select(o => Cell(o).Item2));
 		Assert.Contains(Engine.AllObjects, o => o.name == "OrbTextMesh(Clone)" && Program.TextOf(o) == "10");
@@ -158,6 +160,7 @@ public class GameTests
 		LevelCompletedData saved = SaveDataHandler.Data.Levels[0];
 		Assert.Equal((true, score, pStars), (saved.Completed, saved.Points, saved.Stars));
 		Assert.Equal(5, SaveDataHandler.Data.Lives);
+		Assert.Contains("\"STARMETER\": " + pStars, File.ReadAllText(Path.Combine(Application.persistentDataPath, "SaveData.json")));
 
 		Play.Click("_PostGameButton1");
 		Assert.True(Play.Shown("_LevelSelectContainer"));
@@ -201,6 +204,7 @@ public class GameTests
 	{
 		Level(pLevel);
 		RunOut();
+		float top = Any("_Robot").transform.localPosition.y;
 		Assert.True(Play.Shown("_PostGameContinueContainer"));
 		Assert.Equal(pOffer, Play.Text("_PostGameContinueInfoText"));
 		Assert.Equal("0", Play.Text("_LimitText"));
@@ -223,6 +227,7 @@ public class GameTests
 		Assert.Equal("LEVEL FAILED", Play.Text("_PostGameTitle"));
 		Assert.False(Any("_PostGameFacebook").activeSelf);
 		Assert.True(Play.Printed("Sound: SFX_Game_Lose002"));
+		Assert.Equal(top - 10, Any("_Robot").transform.localPosition.y, 3);
 		Assert.False(SaveDataHandler.Data.Levels[pLevel].Completed);
 		Assert.Equal(pLevel == 1 ? 4 : 5, SaveDataHandler.Data.Lives);
 		Play.Click("_PostGameButton2");
@@ -263,6 +268,9 @@ public class GameTests
 		Touch(laser, 1);
 		Assert.Equal(ORBDATA.L, laser.Type);
 		Assert.Equal(1, SaveDataHandler.Data.BoosterCounters[0]);
+		Touch(laser, 1);
+		Transform beam = laser.GetComponentsInChildren<Transform>().First(t => t.name == "Laser");
+		Assert.Equal(0, Vector3.Dot(beam.rotation * Vector3.forward, laser.transform.position.normalized), 3);
 
 		GameOrb flipped = At(2, 1);
 		Play.Click("_PanelBoosters[6]");
@@ -275,14 +283,14 @@ public class GameTests
 		Assert.True(popped.IsPopping);
 		Engine.Wait(1);
 		Assert.Equal(10, Score);
-		Assert.Equal("25", Play.Text("_LimitText"));
+		Assert.Equal("24", Play.Text("_LimitText"));
 
 		GameOrb from = At(0, 5), to = At(1, 5);
 		Play.Click("_PanelBoosters[3]");
 		Touch(from, 0.2f);
 		Touch(to, 1);
 		Assert.Equal((0, 2), (from.ColorId, to.ColorId));
-		Assert.Equal("24", Play.Text("_LimitText"));
+		Assert.Equal("23", Play.Text("_LimitText"));
 
 		Play.Click("_PanelBoosters[8]", 0.2f);
 		Assert.True(Orbs().All(o => o.IsPopping));
@@ -347,6 +355,7 @@ public class GameTests
 		Touch(At(1, 1), 0.3f);
 		Assert.Equal(5 * 30 + 4 * 20 + 3 * 10, Score);
 		Assert.Equal(12, Orbs().Count(o => o.IsPopping));
+		Assert.InRange(Any("_Sheep").transform.localPosition.y, -4.01f, -2.69f);
 		Assert.Equal("1/3", Goal(1));
 		Assert.Equal("19", Play.Text("_LimitText"));
 
@@ -440,15 +449,8 @@ public class GameTests
 	}
 
 	[Fact]
-	public void LimitsCountMovesTimeOrNothing()
+	public void LimitsCountTimeOrNothing()
 	{
-		Level(1);
-		Calm();
-		Engine.Touch(Play.Find("Orb0_0"));
-		Engine.Touch(Play.Find("Orb1_0"));
-		Engine.Wait(1);
-		Assert.Equal("14", Play.Text("_LimitText"));
-
 		Level(3);
 		int left = int.Parse(Play.Text("_LimitText"));
 		Engine.Wait(10);

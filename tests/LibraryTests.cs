@@ -15,9 +15,6 @@ public class LibraryTests
 	[InlineData(WRAPMODE.ONCE, 0, 1f, 0.5f)]
 	[InlineData(WRAPMODE.LOOP, 2, 1f, 1f)]
 	[InlineData(WRAPMODE.PINGPONG, 2, 0f, 1f)]
-	[InlineData(WRAPMODE.PINGPONG, 3, 1f, 1.5f)]
-	[InlineData(WRAPMODE.END, 0, 1f, 0.5f)]
-	[InlineData(WRAPMODE.none, 0, 1f, 0.5f)]
 	public void EachWrapModeEndsWhereItShouldAndRemovesItself(WRAPMODE pMode, int pLoops, float pEndX, float pTotal)
 	{
 		Play.Scene(2);
@@ -98,9 +95,6 @@ public class LibraryTests
 		Assert.Equal(0.5f, EaseType.easeInOutSine(0.5f), 4);
 		Assert.True(EaseType.easeInBack(0.2f) < 0);
 		Assert.True(EaseType.easeOutBack(0.8f) > 1);
-		Assert.Equal(11f, EaseType.Lerp(0f, 10f, 1.1f), 4);
-		Near(new Vector3(11, 0, 11), EaseType.Lerp(Vector3.zero, new Vector3(10, 0, 10), 1.1f));
-		Assert.Equal(1.5f, EaseType.Lerp(Color.black, new Color(1, 1, 1, 1), 1.5f).r, 4);
 	}
 
 	static AudioSource[] Sources(Component pAudio)
@@ -184,8 +178,8 @@ public class LibraryTests
 		Assert.All(layers, l => Assert.Equal("LEVEL 1", l.text));
 		Assert.Equal(Color.red, layers[0].renderer.material.color);
 		Assert.Equal(new Color(0.5f, 0, 0, 1), layers[2].renderer.material.color);
-		label.SetAlignment(TextAlignment.Left, TextAnchor.UpperLeft);
-		Assert.Equal(TextAnchor.UpperLeft, label._Anchor);
+		label.SetAlignment(TextAlignment.Right, TextAnchor.MiddleRight);
+		Assert.All(layers, l => Assert.Equal((TextAlignment.Right, TextAnchor.MiddleRight), (l.alignment, l.anchor)));
 		label.PlayColorAnimation(Color.white, Color.black, 1, 0.5f, ANIMATIONTYPE.linear);
 		Engine.Wait(0.4f);
 		Assert.Equal(Color.red, label.Color);

@@ -125,6 +125,7 @@ public class MenuTests
 		Assert.Equal("_LevelSelectContainer", Screen());
 		BoosterButton owned = Play.Find("_Booster2Button").GetComponent<BoosterButton>();
 		Assert.Equal("2", owned._TextMesh.Text);
+		Assert.False(owned._ToggledObject.activeSelf);
 		Play.Click("_Booster2Button");
 		Assert.True(owned.Toggled && owned._ToggledObject.activeSelf && GlobalStaticData.BoostersActive[5]);
 		Play.Click("_Booster2Button");

@@ -175,6 +175,13 @@ public class PurchaseTests
 		Assert.True(UnityEngine.Object.FindObjectOfType<MapCamera>().camera.enabled);
 		Assert.NotNull(Engine.Find("_ConnectedToFacebook"));
 		Assert.Equal("4", Play.Text("_HeartDisplay"));
+
+		// a user with no save on the server plays on with the local one
+		Play.Scene(0, null, RuntimePlatform.WindowsWebPlayer);
+		SaveDataHandler.ServerURL = server;
+		FB.TestUserId = "u2";
+		Play.Click("_PlayButton", 2);
+		Assert.Equal("5", Play.Text("_HeartDisplay"));
 		Play.NoExceptions();
 	}
 }

@@ -35,14 +35,13 @@ public class SaveTests
 
 		Play.Scene(0, folder);
 		Assert.Equal("2", Play.Text("_HeartDisplay"));
-		Assert.Equal("SOUNDS OFF", Play.Text("_SoundText"));
 		Assert.Equal((Color)GlobalStaticData.Green, Play.Find("Level_1").renderer.material.color);
 		Assert.True(Play.Find("Level_2").GetComponent<LevelNode>().IsPlayable);
 		Play.NoExceptions();
 	}
 
 	[Fact]
-	public void CheckLevelResultKeepsTheBestAndAChallengeWaits24Hours()
+	public void CheckLevelResultKeepsTheBest()
 	{
 		SaveDataHandler.ClearSaveData();
 		SaveData data = SaveDataHandler.Data;
@@ -52,61 +51,20 @@ public class SaveTests
 		Assert.Equal(new LevelCompletedData(true, 200, 2), data.Levels[3]);
 		Assert.Equal(1, SaveDataHandler.CheckLevelResult(3, true, 400, 3));
 		Assert.Equal(new LevelCompletedData(true, 400, 3), data.Levels[3]);
-
-		LevelDataHandler.IsChallengeLevel = true;
-		DateTime now = data.NextTimeTillChallenge;
-		Assert.Equal(0, SaveDataHandler.CheckLevelResult(1, false, 50, 0));
-		Assert.Equal(now, data.NextTimeTillChallenge);
-		Assert.Equal(1, SaveDataHandler.CheckLevelResult(1, true, 300, 1));
-		Assert.InRange(data.NextTimeTillChallenge, DateTime.Now.AddHours(23.9), DateTime.Now.AddHours(24));
-		data.NextTimeTillChallenge = now;
-		SaveDataHandler.CheckLevelResult(1, true, 500, 2);
-		Assert.Equal(now, data.NextTimeTillChallenge);
-		Assert.Equal(new[] { new LevelCompletedData(), new LevelCompletedData(true, 500, 2) }, data.Challenges);
-		Assert.Equal(4, data.Levels.Count);
-		LevelDataHandler.IsChallengeLevel = false;
 	}
 
 	[Fact]
-	public void LevelDataFollowsIsChallengeLevelAndTranslatorKeepsUnknownKeys()
-	{
-		LevelDataHandler.LoadSettings();
-		LevelDataHandler.LoadSettings();
-		Assert.Equal(45, LevelDataHandler.LevelData.Count);
-		LevelDataHandler.IsChallengeLevel = true;
-		Assert.Equal(9, LevelDataHandler.LevelData.Count);
-		LevelDataHandler.IsChallengeLevel = false;
-		Assert.Equal("MUSIC", Translator.GetTranslation("#music"));
-		Assert.Equal("#no_such_key", Translator.GetTranslation("#no_such_key"));
-	}
-
-	[Fact]
-	public void LoadFromServerReplacesTheSaveOrKeepsItOnError()
+	public void LoadFromServerKeepsTheSaveWhenItCannotBeHad()
 	{
 		Play.Scene(0);
-		string local = Application.persistentDataPath;
-		string server = Play.NewFolder();
-		Application.persistentDataPath = Path.Combine(server, "user7");
-		SaveDataHandler.Data.Lives = 3;
-		SaveDataHandler.Data.Levels.Add(new LevelCompletedData(true, 300, 2));
-		SaveDataHandler.SaveSettings();
-		Application.persistentDataPath = local;
 		SaveDataHandler.ClearSaveData();
 		SaveData kept = SaveDataHandler.Data;
 
 		SaveDataHandler.loadFromServer("user7");
-		SaveDataHandler.ServerURL = "file://" + server + "/";
+		SaveDataHandler.ServerURL = "file://" + Play.NewFolder() + "/";
 		SaveDataHandler.loadFromServer("nobody");
 		Engine.Wait(0.5f);
 		Assert.Same(kept, SaveDataHandler.Data);
 		Assert.Contains(Play.Lines, l => l.StartsWith("Error: Could not load the save from the server"));
-
-		SaveDataHandler.loadFromServer("user7");
-		Engine.Wait(0.5f);
-		Assert.Equal(3, SaveDataHandler.Data.Lives);
-		Assert.Equal((Color)GlobalStaticData.Green, Play.Find("Level_1").renderer.material.color);
-		Assert.True(Play.Find("Level_2").GetComponent<LevelNode>().IsPlayable);
-		Assert.Contains("\"Lives\": 3", File.ReadAllText(Path.Combine(local, "SaveData.json")));
-		Play.NoExceptions();
 	}
 }

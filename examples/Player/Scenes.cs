@@ -63,6 +63,18 @@ public static class Scenes
 		menu._MainContainer = new GameObject("_MainContainer");
 		menu._MapHomeButton = Root<GameObjectButton>("_MapHomeButton", new Vector3(-100, -3, 10));
 		menu._MapHomeButton.gameObject.SetActive(false);
+		// The level intro's pre-level boosters, their toggled markers hidden as BoosterButton.Toggle expects.
+		BoosterButton[] boosters = new BoosterButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			boosters[i] = Root<BoosterButton>("_Booster" + (i + 1) + "Button", new Vector3(-100, i * 3 + 6, 10));
+			boosters[i]._ToggledObject = new GameObject("_Booster" + (i + 1) + "Toggled");
+			boosters[i]._ToggledObject.transform.parent = boosters[i].transform;
+			boosters[i]._ToggledObject.SetActive(false);
+		}
+		menu._Booster1Button = boosters[0];
+		menu._Booster2Button = boosters[1];
+		menu._Booster3Button = boosters[2];
 
 		// The map lies behind the menu camera, seen by its own camera.
 		Camera mapCamera = Root<Camera>("MapCamera", new Vector3(0, 0, -20));

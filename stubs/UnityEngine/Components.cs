@@ -196,6 +196,8 @@ namespace UnityEngine
 	public sealed class TextMesh : Component
 	{
 		public string text { get; set; } = "";
+		public TextAlignment alignment { get; set; }
+		public TextAnchor anchor { get; set; }
 	}
 
 	public sealed class ParticleEmitter : Component

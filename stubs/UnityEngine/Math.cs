@@ -15,16 +15,6 @@ namespace UnityEngine
 			y = pY;
 		}
 
-		public static implicit operator Vector2(Vector3 pVector)
-		{
-			return new Vector2(pVector.x, pVector.y);
-		}
-
-		public static implicit operator Vector3(Vector2 pVector)
-		{
-			return new Vector3(pVector.x, pVector.y, 0f);
-		}
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
@@ -54,11 +44,9 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
@@ -335,15 +323,11 @@ namespace UnityEngine
 		public const float PI = 3.1415927f;
 		public const float Rad2Deg = 57.29578f;
 		public const float Deg2Rad = 0.017453292f;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Sin(float pF) { return (float)Math.Sin(pF); }
 		public static float Cos(float pF) { return (float)Math.Cos(pF); }
-		public static float Tan(float pF) { return (float)Math.Tan(pF); }
 		public static float Atan2(float pY, float pX) { return (float)Math.Atan2(pY, pX); }
 		public static float Pow(float pF, float pP) { return (float)Math.Pow(pF, pP); }
-		public static float Sqrt(float pF) { return (float)Math.Sqrt(pF); }
 		public static float Abs(float pF) { return Math.Abs(pF); }
 		public static int Abs(int pValue) { return Math.Abs(pValue); }
 		public static float Round(float pF) { return (float)Math.Round(pF); }
@@ -357,11 +341,6 @@ namespace UnityEngine
 			return pValue < pMin ? pMin : (pValue > pMax ? pMax : pValue);
 		}
 
-		public static int Clamp(int pValue, int pMin, int pMax)
-		{
-			return pValue < pMin ? pMin : (pValue > pMax ? pMax : pValue);
-		}
-
 		public static float Clamp01(float pValue)
 		{
 			return Clamp(pValue, 0f, 1f);
@@ -370,11 +349,6 @@ namespace UnityEngine
 		public static float Lerp(float pFrom, float pTo, float pT)
 		{
 			return pFrom + (pTo - pFrom) * Clamp01(pT);
-		}
-
-		public static bool Approximately(float pA, float pB)
-		{
-			return Math.Abs(pB - pA) < Math.Max(1E-06f * Math.Max(Math.Abs(pA), Math.Abs(pB)), Epsilon * 8f);
 		}
 	}
 
@@ -432,11 +406,6 @@ namespace UnityEngine
 			a = pA;
 		}
 
-		public Color(float pR, float pG, float pB)
-			: this(pR, pG, pB, 1f)
-		{
-		}
-
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
@@ -444,16 +413,10 @@ namespace UnityEngine
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
 		public static Color operator *(Color pA, float pB)
 		{
 			return new Color(pA.r * pB, pA.g * pB, pA.b * pB, pA.a * pB);
-		}
-
-		public static Color operator *(Color pA, Color pB)
-		{
-			return new Color(pA.r * pB.r, pA.g * pB.g, pA.b * pB.b, pA.a * pB.a);
 		}
 
 		public static Color operator +(Color pA, Color pB)
@@ -496,16 +459,6 @@ namespace UnityEngine
 		{
 			return new Color(pColor.r / 255f, pColor.g / 255f, pColor.b / 255f, pColor.a / 255f);
 		}
-
-		public static implicit operator Color32(Color pColor)
-		{
-			return new Color32(ToByte(pColor.r), ToByte(pColor.g), ToByte(pColor.b), ToByte(pColor.a));
-		}
-
-		static byte ToByte(float pValue)
-		{
-			return (byte)Mathf.Round(Mathf.Clamp01(pValue) * 255f);
-		}
 	}
 
 	public struct Rect
@@ -530,11 +483,6 @@ namespace UnityEngine
 		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 
 		public bool Contains(Vector2 pPoint)
-		{
-			return pPoint.x >= xMin && pPoint.x < xMax && pPoint.y >= yMin && pPoint.y < yMax;
-		}
-
-		public bool Contains(Vector3 pPoint)
 		{
 			return pPoint.x >= xMin && pPoint.x < xMax && pPoint.y >= yMin && pPoint.y < yMax;
 		}

@@ -82,7 +82,8 @@ namespace UnityEngine
 			GameObject original = (object)component != null ? component._GameObject : pOriginal as GameObject;
 			if ((object)original == null)
 			{
-				Object copy = (Object)pOriginal.MemberwiseClone();
+				Material material = pOriginal as Material;
+				Object copy = material != null ? material.Copy() : (Object)pOriginal.MemberwiseClone();
 				copy._Name = pOriginal._Name + "(Clone)";
 				return copy;
 			}
