@@ -676,10 +676,14 @@ public class GameBuilder : MonoBehaviour
 
 		for(int i = 0; i < _GoalIds.Count && i < _GoalButtons.Length; i++)
 		{
-			string count = Mathf.Min(GetGoalProgress(i), _GoalAmounts[i]) + "/" + _GoalAmounts[i];
+			string count;
 			if (_GoalIds[i] == 16)
 			{
 				count = CountShields().ToString();
+			}
+			else
+			{
+				count = Mathf.Min(GetGoalProgress(i), _GoalAmounts[i]) + "/" + _GoalAmounts[i];
 			}
 			if (_GoalButtons[i]._TextMesh.Text != string.Empty && _GoalButtons[i]._TextMesh.Text != count)
 			{
