@@ -73,6 +73,8 @@ public class AudioManager : MonoBehaviour
 				if( !sources[i].isPlaying )
 				{
 					found	= true;
+					sources[i].pitch	= 1;
+					sources[i].volume	= 1;
 					return sources[i];  		
 				} 
 			}

@@ -121,6 +121,10 @@ public class BoosterButton : MonoBehaviour
 			{
 				this._TextMesh.Text	= this._Inventory.ToString();
 			}
+			else if( this._Inventory == -1 )  // Locked!
+			{
+				this._TextMesh.Text	= string.Empty;
+			}
 			else
 			{
 				this._TextMesh.Text	= "+";

@@ -234,9 +234,10 @@ public class GameOrb : MonoBehaviour
 		{
 			CanJump = false;
 			_IsPopping = true;
+			int oldMeshCount = _OtherMeshes.Count;
 			SetSpecialMode(pNewMode, pDir);
 
-			StartCoroutine(PopOrbAnimation(pNewId, pNewModelId, pNewMode, pIsShuffle, pSpawnPos));
+			StartCoroutine(PopOrbAnimation(pNewId, pNewModelId, pNewMode, pIsShuffle, pSpawnPos, oldMeshCount));
 
 			if (pScore > 0)
 			{
@@ -263,7 +264,7 @@ public class GameOrb : MonoBehaviour
 		return false;
 	}
 	
-	IEnumerator PopOrbAnimation(int pNewId, int pNewModelId, ORBDATA pNewMode, bool pIsShuffle, Vector3 pSpawnPos)
+	IEnumerator PopOrbAnimation(int pNewId, int pNewModelId, ORBDATA pNewMode, bool pIsShuffle, Vector3 pSpawnPos, int pOldMeshCount)
 	{
 		float popTime = 0.2f;
 
@@ -295,6 +296,11 @@ public class GameOrb : MonoBehaviour
 		}
 		else
 		{
+			for	(int i = 0; i < pOldMeshCount; i++)
+			{
+				Destroy(_OtherMeshes[i]);
+			}
+			_OtherMeshes.RemoveRange(0, pOldMeshCount);
 			if (_OtherMeshes.Count > 0)
 			{
 				renderer.enabled = false;

@@ -64,6 +64,7 @@ public class GyroManager : MonoBehaviour {
 	}
 
 	private void Evaluate() {
+		bool _Repeat = false;
 		for (float i = 0; i < 360; i += 22.5f) {
 			RaycastHit[] results = Physics.RaycastAll(new Ray(Vector3.zero, new Vector3(Mathf.Cos(i * Mathf.Deg2Rad), 0, Mathf.Sin(i * Mathf.Deg2Rad))));
 			List<RaycastHit> list = new List<RaycastHit>(results);
@@ -76,7 +77,6 @@ public class GyroManager : MonoBehaviour {
 			}
 
 			List<List<GyroElement>> _Evaluated = _Evaluator.GetResult();
-			bool _Repeat = false;
 			for (int j = 0; j < _Evaluated.Count; ++j) {
 				if (_Evaluated[j].Count >= 3) {
 					for (int k = 0; k < _Evaluated[j].Count; ++k) {
@@ -92,9 +92,9 @@ public class GyroManager : MonoBehaviour {
 					}
 				}
 			}
-			if (_Repeat) {
-				Invoke("Evaluate", 1.1f);
-			}
+		}
+		if (_Repeat) {
+			Invoke("Evaluate", 1.1f);
 		}
 	}
 

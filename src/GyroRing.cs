@@ -52,13 +52,13 @@ public class GyroRing : MonoBehaviour {
 		while (_CurrentRotation.z > 360) {
 			_CurrentRotation.z -= 360;
 		}
-		while (_CurrentRotation.x < 360) {
+		while (_CurrentRotation.x < 0) {
 			_CurrentRotation.x += 360;
 		}
-		while (_CurrentRotation.y < 360) {
+		while (_CurrentRotation.y < 0) {
 			_CurrentRotation.y += 360;
 		}
-		while (_CurrentRotation.z < 360) {
+		while (_CurrentRotation.z < 0) {
 			_CurrentRotation.z += 360;
 		}
 	}

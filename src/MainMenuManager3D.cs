@@ -990,7 +990,7 @@ public class MainMenuManager3D : MonoBehaviour {
 		} else {
 			showMapOnPlayClicked();
 			
-			if(FacebookWrapperScript.instance.isLoggedIn()) {
+			if(FacebookWrapperScript.instance.isLoggedIn() && !FacebookUtil.isWebplayer()) {
 				facebookLoginComplete();
 			}
 		}

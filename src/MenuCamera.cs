@@ -20,9 +20,9 @@ public class MenuCamera : MonoBehaviour {
         Vector3 p = _LookAt.transform.position;
         float a = Mathf.Lerp(_AngleRange.x, _AngleRange.y, (Mathf.Cos(_Time) + 1.0f) * 0.5f);
 
-        p.x = Mathf.Cos(a) * _Radius;
+        p.x += Mathf.Cos(a) * _Radius;
         p.y += _Height;
-        p.z = Mathf.Sin(a) * _Radius;
+        p.z += Mathf.Sin(a) * _Radius;
 
         transform.position = p;
         transform.LookAt(_LookAt);

@@ -24,7 +24,8 @@ public class OrbitCamera : MonoBehaviour {
 	
 	public void TogglePlayMode(bool pPlayMode) {
 		_Orbiting = !pPlayMode;
-		StartCoroutine(SwitchMode());
+		StopCoroutine("SwitchMode");
+		StartCoroutine("SwitchMode");
 	}
 
 	private IEnumerator SwitchMode() {
@@ -69,17 +70,17 @@ public class OrbitCamera : MonoBehaviour {
 		if (_Orbiting) {
 			_Time += Time.deltaTime * _RotationSpeed;
 			Vector3 pos = _LookAt.transform.position;
-			pos.x = Mathf.Cos(_Time) * _CurrentRadius;
+			pos.x += Mathf.Cos(_Time) * _CurrentRadius;
 			pos.y += _CurrentHeight;
-			pos.z = Mathf.Sin(_Time) * _CurrentRadius;
+			pos.z += Mathf.Sin(_Time) * _CurrentRadius;
 			transform.position = pos;
 			
 			transform.LookAt(_LookAt);
 		} else {
 			Vector3 pos = _LookAt.transform.position;
-			pos.x = Mathf.Cos(_Time) * _CurrentRadius;
+			pos.x += Mathf.Cos(_Time) * _CurrentRadius;
 			pos.y += _CurrentHeight;
-			pos.z = Mathf.Sin(_Time) * _CurrentRadius;
+			pos.z += Mathf.Sin(_Time) * _CurrentRadius;
 			transform.position = pos;
 
 			transform.LookAt(_LookAt);

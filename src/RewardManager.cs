@@ -156,6 +156,10 @@ public class RewardManager : MonoBehaviour
 	
 	void LoadRewardObject(string pName)
 	{
+		if(_RewardObject != null)
+		{
+			Destroy(_RewardObject);
+		}
 		_RewardObject = Instantiate(Resources.Load(pName)) as GameObject;
 		_RewardObject.layer = this.gameObject.layer;
 		Transform[] childs = _RewardObject.GetComponentsInChildren<Transform>();

@@ -297,6 +297,7 @@ public class GameTests
 		Assert.Equal(10, Score);
 
 		Engine.Wait(3);
+		Assert.Single(laser.GetComponentsInChildren<Transform>(), t => t.name == "Laser");
 		Play.Click("_PanelBoosters[2]");
 		Assert.True(Play.Shown("_BoosterPurchaseContainer"));
 		Play.NoExceptions();

@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -121,6 +124,9 @@ public class LibraryTests
 		AudioSource[] sources = Sources(audio);
 		Assert.Contains(sources, s => s.clip != null && s.clip.name == "SFX_Chest_Bonus001" && s.pitch == 0.5f && s.volume == 0.25f);
 		Assert.Contains(sources, s => s.clip != null && s.clip.name == "SFX_Chest_Open001" && Math.Abs(s.pitch - 2) < 0.01f);
+		Engine.Frame();
+		audio.PlaySound("SFX_Chest_Bonus001");
+		Assert.Single(Sources(audio), s => s.clip != null && s.clip.name == "SFX_Chest_Bonus001" && s.pitch == 1 && s.volume == 1);
 		audio.PlaySoundWithDelay("SFX_Chest_Bonus002", 0.5f);
 		Engine.Wait(0.3f);
 		Assert.False(Play.Printed("Sound: SFX_Chest_Bonus002"));
@@ -294,7 +300,7 @@ public class LibraryTests
 	{
 		for (int r = 0; r < 4; ++r)
 			for (int e = 0; e < 16; ++e)
-				Play.Find("Ring" + (r + 1) + "Element" + e).GetComponent<GyroElement>().SetType(e == 0 ? pLine[r] : (ELEMENTTYPE)((e + r) % 3));
+				Play.Find("Ring" + (r + 1) + "Element" + e).GetComponent<GyroElement>().SetType(e % 8 == 0 ? pLine[r] : (ELEMENTTYPE)((e + r) % 3));
 	}
 
 	static float Scale(int pRing, int pElement)
@@ -310,6 +316,7 @@ public class LibraryTests
 		Play.Scene(2);
 		SetTypes(ELEMENTTYPE.RED, ELEMENTTYPE.RED, ELEMENTTYPE.RED, pFullLine ? ELEMENTTYPE.RED : ELEMENTTYPE.BLUE);
 		Assert.True(Engine.PressGui("Evaluate"));
+		Assert.Single((IList)typeof(Engine).GetField("ms_Invokes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 		Engine.Wait(0.45f);
 		Assert.True(Scale(1, 0) < 0.5f && Scale(3, 0) < 0.5f);
 		Assert.Equal(pFullLine, Scale(4, 0) < 0.5f);
@@ -319,6 +326,29 @@ public class LibraryTests
 		Engine.Wait(0.6f);
 		Assert.Equal(0.6f, Scale(1, 0), 3);
 		Play.NoExceptions();
+	}
+
+	[Fact]
+	public void HostReportsAKeyOrWaitItCannotRead()
+	{
+		Play.Scene(2);
+		TextReader input = Console.In;
+		TextWriter output = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetIn(new StringReader("key Nope\nwait soon\nwait 0.5\n"));
+		Console.SetOut(printed);
+		try
+		{
+			Assert.Equal(0, Program.Main(new[] { "--data", Play.NewFolder(), "2" }));
+		}
+		finally
+		{
+			Console.SetIn(input);
+			Console.SetOut(output);
+		}
+		Assert.Contains("no key Nope", printed.ToString());
+		Assert.Contains("no number soon", printed.ToString());
+		Assert.Contains("> wait 0.5", printed.ToString());
 	}
 
 	[Fact]

@@ -78,10 +78,20 @@ public static class Program
 				Engine.Drag(from, to);
 				break;
 			case "key":
-				Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+				if (!Enum.TryParse(arg, out KeyCode key))
+				{
+					Console.WriteLine("no key " + arg);
+					return;
+				}
+				Engine.PressKey(key);
 				break;
 			case "wait":
-				Engine.Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+				{
+					Console.WriteLine("no number " + arg);
+					return;
+				}
+				Engine.Wait(seconds);
 				break;
 			case "show":
 				Console.Write(arg.Length == 0 ? Show() : Show(arg));
