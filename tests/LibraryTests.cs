@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The library calls (animations, audio, text, pools, MD5), the menu decorations and the gyro prototype.
+// The library calls (animations, audio, text, pools, MD5), the menu decorations, the gyro prototype and the example host's commands.
 public class LibraryTests
 {
 	static void Near(Vector3 pExpected, Vector3 pActual)
