@@ -81,7 +81,7 @@ public class PurchaseTests
 		Play.NoExceptions();
 	}
 
-	// L7 and M12 unpaid: the waiting screen's dots, other buttons ignored, the failure, continue.
+	// Lives bought unpaid: the waiting screen's dots, other buttons ignored, the failure, continue.
 	[Fact]
 	public void WaitingScreenShowsDotsThenResultAndContinueHidesIt()
 	{
