@@ -21,9 +21,9 @@ public class DynamicTextMeshPool : MonoBehaviour
                 ms_Instance = FindObjectOfType(typeof(DynamicTextMeshPool)) as DynamicTextMeshPool;
                 if (ms_Instance == null)
                 {
-                    GameObject Obj = new GameObject();
-                    Obj.AddComponent("DynamicTextMeshPool");
-                    Obj.name = "DynamicTextMeshPool";
+                    GameObject instanceObject = new GameObject();
+                    instanceObject.AddComponent("DynamicTextMeshPool");
+                    instanceObject.name = "DynamicTextMeshPool";
                     ms_Instance = FindObjectOfType(typeof(DynamicTextMeshPool)) as DynamicTextMeshPool;
                 }
             }

@@ -15,9 +15,9 @@ public class FacebookWrapperScript : MonoBehaviour
 
 				if (ms_Instance == null)
 				{
-					GameObject fr = new GameObject();
-					ms_Instance = fr.AddComponent<FacebookWrapperScript>();
-					fr.name = "FacebookWrapperScript";
+					GameObject instanceObject = new GameObject();
+					ms_Instance = instanceObject.AddComponent<FacebookWrapperScript>();
+					instanceObject.name = "FacebookWrapperScript";
 				}
 			}
 

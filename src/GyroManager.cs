@@ -8,9 +8,9 @@ public class GyroManager : MonoBehaviour {
             if (ms_Instance == null) {
                 ms_Instance = (GyroManager)FindObjectOfType(typeof(GyroManager));
                 if (ms_Instance == null) {
-                    GameObject AudioManager = new GameObject();
-                    AudioManager.AddComponent("GyroManager");
-                    AudioManager.name = "Gyro Manager";
+                    GameObject instanceObject = new GameObject();
+                    instanceObject.AddComponent("GyroManager");
+                    instanceObject.name = "Gyro Manager";
                     ms_Instance = (GyroManager)FindObjectOfType(typeof(GyroManager));
                 }
             }

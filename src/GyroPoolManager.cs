@@ -24,9 +24,9 @@ public class GyroPoolManager : MonoBehaviour
 
 				if (ms_Instance == null)
 				{
-					GameObject fr = new GameObject();
-					ms_Instance = fr.AddComponent<GyroPoolManager>();
-					fr.name = "GyroPoolManager";
+					GameObject instanceObject = new GameObject();
+					ms_Instance = instanceObject.AddComponent<GyroPoolManager>();
+					instanceObject.name = "GyroPoolManager";
 				}
 			}
 

@@ -15,9 +15,9 @@ public class GyroPurchases : MonoBehaviour
 
 				if (ms_Instance == null)
 				{
-					GameObject fr = new GameObject();
-					ms_Instance = fr.AddComponent<GyroPurchases>();
-					fr.name = "GyroPurchases";
+					GameObject instanceObject = new GameObject();
+					ms_Instance = instanceObject.AddComponent<GyroPurchases>();
+					instanceObject.name = "GyroPurchases";
 				}
 			}
 

@@ -27,9 +27,9 @@ public class MapManager : MonoBehaviour
 
 				if (ms_Instance == null)
 				{
-					GameObject fr = new GameObject();
-					ms_Instance = fr.AddComponent<MapManager>();
-					fr.name = "MapManager";
+					GameObject instanceObject = new GameObject();
+					ms_Instance = instanceObject.AddComponent<MapManager>();
+					instanceObject.name = "MapManager";
 				}
 			}
 

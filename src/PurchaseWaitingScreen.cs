@@ -20,9 +20,9 @@ public class PurchaseWaitingScreen : MonoBehaviour {
                 ms_Instance = FindObjectOfType(typeof(PurchaseWaitingScreen)) as PurchaseWaitingScreen;
                 if (ms_Instance == null) {
                     Debug.LogError("creating new purchase screen");
-                    GameObject prefab = new GameObject();
-                    prefab.AddComponent("PurchaseWaitingScreen");
-                    prefab.name = "PurchaseWaitingScreen";
+                    GameObject instanceObject = new GameObject();
+                    instanceObject.AddComponent("PurchaseWaitingScreen");
+                    instanceObject.name = "PurchaseWaitingScreen";
                     ms_Instance = FindObjectOfType(typeof(PurchaseWaitingScreen)) as PurchaseWaitingScreen;
                 }
             }
