@@ -55,17 +55,17 @@ public class DynamicTextMeshPool : MonoBehaviour
         // and put them in the pool
         for (int i = 0; i < _Character.Length; i++)
         {
-            string Character = _Character[i];
+            string character = _Character[i];
 
-            Queue<GameObject> cQ = new Queue<GameObject>();
+            Queue<GameObject> queue = new Queue<GameObject>();
             for (int j = 0; j < _PoolEnlarger; j++)
             {
-                GameObject GO = (GameObject)Instantiate( Resources.Load( GetResourceString( Character ) ) );
-                GO.transform.parent = this.transform;
-                GO.SetActive(false);
-                cQ.Enqueue(GO);
+                GameObject characterObject = (GameObject)Instantiate( Resources.Load( GetResourceString( character ) ) );
+                characterObject.transform.parent = this.transform;
+                characterObject.SetActive(false);
+                queue.Enqueue(characterObject);
             }
-            _Pool.Add(Character, cQ);
+            _Pool.Add(character, queue);
         }
         _Initialized = true;
     }
@@ -79,27 +79,27 @@ public class DynamicTextMeshPool : MonoBehaviour
 
     private string GetResourceString(string pCharacter)
     {
-        string Path = characterPath;
+        string path = characterPath;
         if (pCharacter == "€")
         {
-            Path += "euro";
+            path += "euro";
         }
         else if (pCharacter == ":")
         {
-            Path += "doublepoint";
+            path += "doublepoint";
         }
         else if (pCharacter == ",")
         {
-            Path += "komma";
+            path += "komma";
         }
         else if (pCharacter == ".")
         {
-            Path += "komma";
+            path += "komma";
         }
         else
-            Path += pCharacter;
+            path += pCharacter;
 
-        return Path;
+        return path;
     }
 
     public void PoolCharacter(GameObject pGo)
@@ -135,11 +135,11 @@ public class DynamicTextMeshPool : MonoBehaviour
             {
                 for (int j = 0; j < _PoolEnlarger; j++)
                 {
-                    GameObject GO = (GameObject)Instantiate(Resources.Load(GetResourceString(pText)));
-                    GO.transform.parent = this.transform;
-                    GO.SetActive(false);
+                    GameObject characterObject = (GameObject)Instantiate(Resources.Load(GetResourceString(pText)));
+                    characterObject.transform.parent = this.transform;
+                    characterObject.SetActive(false);
 
-                    _Pool[pText].Enqueue(GO);
+                    _Pool[pText].Enqueue(characterObject);
                 }
 
                 return _Pool[pText].Dequeue();

@@ -58,10 +58,10 @@ public class GoalButton : MonoBehaviour {
 			for(int i = 0; i < childs.Length; ++i)
 			{
 				childs[i].gameObject.layer = gameObject.layer;
-				Transform[] childsChIlds = childs[i].GetComponentsInChildren<Transform>();
-				for(int j = 0; j < childsChIlds.Length; ++j)
+				Transform[] childsChilds = childs[i].GetComponentsInChildren<Transform>();
+				for(int j = 0; j < childsChilds.Length; ++j)
 				{
-					childsChIlds[j].gameObject.layer = gameObject.layer;
+					childsChilds[j].gameObject.layer = gameObject.layer;
 				}
 			}
 			

@@ -34,15 +34,15 @@ public class GyroElement : MonoBehaviour {
 		}
 	}
 
-	private bool _IsDestroyed;
+	private bool _IsBursting;
 	public void ToggleParticle() {
-		if (_IsDestroyed) {
+		if (_IsBursting) {
 			return;
 		}
 		StartCoroutine(BurstSequence());
 	}
 	private IEnumerator BurstSequence() {
-		_IsDestroyed = true;		
+		_IsBursting = true;		
 		_GyroParticle.Play();
 
 		float speed = 2;
@@ -63,6 +63,6 @@ public class GyroElement : MonoBehaviour {
 			yield return null;
 		}
 		transform.localScale = _NormalStartScale;
-		_IsDestroyed = false;
+		_IsBursting = false;
 	}
 }

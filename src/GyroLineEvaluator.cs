@@ -14,17 +14,17 @@ public class GyroLineEvaluator {
 
 	public void RegisterElement(GyroElement pElement) {
 		if (FullList.Count == 0) {
-			List<GyroElement> List = new List<GyroElement>();
-			List.Add(pElement);
-			FullList.Add(List);
+			List<GyroElement> list = new List<GyroElement>();
+			list.Add(pElement);
+			FullList.Add(list);
 		} else {
 			List<GyroElement> lastList = FullList[FullList.Count - 1];
 			if (lastList[lastList.Count - 1].Type == pElement.Type) {
 				FullList[FullList.Count - 1].Add(pElement);
 			} else {
-				List<GyroElement> List = new List<GyroElement>();
-				List.Add(pElement);
-				FullList.Add(List);
+				List<GyroElement> list = new List<GyroElement>();
+				list.Add(pElement);
+				FullList.Add(list);
 			}
 		}
 	}

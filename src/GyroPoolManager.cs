@@ -46,11 +46,11 @@ public class GyroPoolManager : MonoBehaviour
 	{
 		for(int i = 0; i < _PoolEnlarger; ++i)
 		{
-			GameObject obj = Instantiate(Resources.Load("GyroParticle")) as GameObject;
-			_GyroParticlePool.Enqueue(obj);
+			GameObject particle = Instantiate(Resources.Load("GyroParticle")) as GameObject;
+			_GyroParticlePool.Enqueue(particle);
 			
-			GameObject obj2 = Instantiate(Resources.Load("GyroSmallParticle")) as GameObject;
-			_GyroSmallParticlePool.Enqueue(obj2);
+			GameObject smallParticle = Instantiate(Resources.Load("GyroSmallParticle")) as GameObject;
+			_GyroSmallParticlePool.Enqueue(smallParticle);
 			
 			LaserAnimation laser = (Instantiate(Resources.Load("Laser")) as GameObject).GetComponent<LaserAnimation>();
 			laser.gameObject.SetActive(false);

@@ -213,9 +213,9 @@ public static class ObjectExtender
 	
 	public static void ClearComponents<T>(this GameObject pTarget)
 	{
-		var componentsAsAList = pTarget.GetComponents(typeof(T));
-		for (int i = 0; i < componentsAsAList.Length; ++i) {
-			GameObject.Destroy(componentsAsAList[i]);
+		var components = pTarget.GetComponents(typeof(T));
+		for (int i = 0; i < components.Length; ++i) {
+			GameObject.Destroy(components[i]);
 		}
 	}
 }
