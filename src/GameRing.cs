@@ -32,56 +32,56 @@ public class GameRing : MonoBehaviour {
 	// 루프 라인을 그림
 	private void GenerateWireLine(float wireOffset, bool pOuter, float yOffset, Vector3 pScale, Transform pParent)
 	{
-		float pScaleX = pScale.x * 0.5f;
-		float pScaleY = pScale.y * 0.5f;
-		float pScaleZ = pScale.z * 0.5f;
+		float scaleX = pScale.x * 0.5f;
+		float scaleY = pScale.y * 0.5f;
+		float scaleZ = pScale.z * 0.5f;
 
 		if (pOuter)
 		{
-			pScaleX += wireOffset;
-			pScaleY += wireOffset;
-			pScaleZ += wireOffset;
+			scaleX += wireOffset;
+			scaleY += wireOffset;
+			scaleZ += wireOffset;
 		}
 		else
 		{
-			pScaleX -= wireOffset;
-			pScaleY -= wireOffset;
-			pScaleZ -= wireOffset;
+			scaleX -= wireOffset;
+			scaleY -= wireOffset;
+			scaleZ -= wireOffset;
 		}
 		// 설정
-		float pLenth = 0.12f;
-		int pCount = 72;
+		float lineWidth = 0.12f;
+		int count = 72;
 
-		Vector3[] pPos = new Vector3[pCount];
+		Vector3[] positions = new Vector3[count];
 
 		// 원을 Count 등분 합니다.
-		float pStep = (Mathf.PI * 2) / (pCount - 1);
+		float step = (Mathf.PI * 2) / (count - 1);
 
 		float angle = 0;
-		for (int i = 0; i < pCount; i++)
+		for (int i = 0; i < count; i++)
 		{
 			// 원점으로 부터 일정한 오프셋을 가진 점을 찍음
-			pPos[i] = new Vector3(Mathf.Cos(angle) * pScaleX, yOffset, Mathf.Sin(angle) * pScaleZ);
-			angle += pStep;
+			positions[i] = new Vector3(Mathf.Cos(angle) * scaleX, yOffset, Mathf.Sin(angle) * scaleZ);
+			angle += step;
 		}
 
-		GameObject pLineObject = new GameObject("Line");
-		LineRenderer pLineRenderer = pLineObject.AddComponent<LineRenderer>();
+		GameObject lineObject = new GameObject("Line");
+		LineRenderer lineRenderer = lineObject.AddComponent<LineRenderer>();
 
-		pLineRenderer.SetVertexCount(pCount);
-		pLineRenderer.useWorldSpace = false;
-		pLineRenderer.transform.parent = pParent;
-		pLineRenderer.transform.localPosition = Vector3.zero;
-		pLineRenderer.SetWidth(pLenth, pLenth);
+		lineRenderer.SetVertexCount(count);
+		lineRenderer.useWorldSpace = false;
+		lineRenderer.transform.parent = pParent;
+		lineRenderer.transform.localPosition = Vector3.zero;
+		lineRenderer.SetWidth(lineWidth, lineWidth);
 
 		Material lineMat = Resources.Load("Materials/LineMaterial") as Material;
-		pLineRenderer.sharedMaterial = lineMat;
-		pLineRenderer.sharedMaterial.renderQueue = 6000;
+		lineRenderer.sharedMaterial = lineMat;
+		lineRenderer.sharedMaterial.renderQueue = 6000;
 
-		for (int i = 0; i < pCount; i++)
+		for (int i = 0; i < count; i++)
 		{
 			// 점을 찍은걸 라인에 연결
-			pLineRenderer.SetPosition(i, pPos[i]);
+			lineRenderer.SetPosition(i, positions[i]);
 		}
 	}
 
@@ -97,8 +97,8 @@ public class GameRing : MonoBehaviour {
 			_RingMesh.transform.parent = transform;
 			_RingMesh.transform.position = Vector3.zero;
 
-			int pj = pOrbs.GetLength(1);
-			for (int j = 0; j < pj; j++)
+			int cells = pOrbs.GetLength(1);
+			for (int j = 0; j < cells; j++)
 			{
 				pOrbs[pRadius, j].transform.parent = transform;
 			}
@@ -130,24 +130,24 @@ public class GameRing : MonoBehaviour {
 	{
 		_IsFlipping = true;
 
-		float pStep = 0;
-		Quaternion pStartRot = transform.rotation;
+		float step = 0;
+		Quaternion startRot = transform.rotation;
 
 		// 목표 각을 구하기 위해서 회전
 		transform.Rotate(pAxis, pAngle);
-		Quaternion pTargetRot = transform.rotation;
+		Quaternion targetRot = transform.rotation;
 
 		// 다시 되돌림
-		transform.rotation = pStartRot;
+		transform.rotation = startRot;
 
-		while (pStep < 1)
+		while (step < 1)
 		{
-			pStep += Time.deltaTime * pSpeed;
-			transform.rotation = Quaternion.Lerp(pStartRot, pTargetRot, pStep);
+			step += Time.deltaTime * pSpeed;
+			transform.rotation = Quaternion.Lerp(startRot, targetRot, step);
 			yield return null;
 		}
 
-		transform.rotation = pTargetRot;
+		transform.rotation = targetRot;
 
 		// 링 메쉬와 구체를 일단 링 계층에서 빼냄
 		_RingMesh.transform.parent = null;

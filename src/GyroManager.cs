@@ -43,9 +43,9 @@ public class GyroManager : MonoBehaviour {
 			RaycastHit info;
 			Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out info);
 			if (info.collider != null) {
-				GyroElement _Element = info.collider.GetComponent<GyroElement>();
-				if (_Element != null) {
-					_Rings[_Element.RingId].RegisterGrab();
+				GyroElement element = info.collider.GetComponent<GyroElement>();
+				if (element != null) {
+					_Rings[element.RingId].RegisterGrab();
 				}
 			}
 		}
@@ -64,28 +64,28 @@ public class GyroManager : MonoBehaviour {
 	}
 
 	private void Evaluate() {
-		bool _Repeat = false;
+		bool repeat = false;
 		for (float i = 0; i < 360; i += 22.5f) {
 			RaycastHit[] results = Physics.RaycastAll(new Ray(Vector3.zero, new Vector3(Mathf.Cos(i * Mathf.Deg2Rad), 0, Mathf.Sin(i * Mathf.Deg2Rad))));
 			List<RaycastHit> list = new List<RaycastHit>(results);
 			list.Sort(CompareRaycastHit);
 
-			GyroLineEvaluator _Evaluator = new GyroLineEvaluator();
+			GyroLineEvaluator evaluator = new GyroLineEvaluator();
 			for (int j = 0; j < list.Count; ++j) {
 				GyroElement element = list[j].collider.GetComponent<GyroElement>();
-				_Evaluator.RegisterElement(element);
+				evaluator.RegisterElement(element);
 			}
 
-			List<List<GyroElement>> _Evaluated = _Evaluator.GetResult();
-			for (int j = 0; j < _Evaluated.Count; ++j) {
-				if (_Evaluated[j].Count >= 3) {
-					for (int k = 0; k < _Evaluated[j].Count; ++k) {
-						_Evaluated[j][k].ToggleParticle();
+			List<List<GyroElement>> evaluated = evaluator.GetResult();
+			for (int j = 0; j < evaluated.Count; ++j) {
+				if (evaluated[j].Count >= 3) {
+					for (int k = 0; k < evaluated[j].Count; ++k) {
+						evaluated[j][k].ToggleParticle();
 					}
-					_Repeat = true;
+					repeat = true;
 				}
-				if (_Evaluated[j].Count == _Rings.Length) {
-					if (_Evaluated[j][0].Type == _CenterType) {
+				if (evaluated[j].Count == _Rings.Length) {
+					if (evaluated[j][0].Type == _CenterType) {
 						for (int k = 0; k < _Rings.Length; ++k) {
 							_Rings[k].RegisterBonusBurst(_CenterType);
 						}
@@ -93,7 +93,7 @@ public class GyroManager : MonoBehaviour {
 				}
 			}
 		}
-		if (_Repeat) {
+		if (repeat) {
 			Invoke("Evaluate", 1.1f);
 		}
 	}

@@ -226,8 +226,8 @@ public class MainMenuManager3D : MonoBehaviour {
     
 	public void ShowRobotVictory()
 	{
-		float _AnimationTime = 0.4f;
-		float _AnimationDelayMax = 0.05f;
+		float animationTime = 0.4f;
+		float animationDelayMax = 0.05f;
         
 		_Robot.ClearComponents<ObjectAnimator>();
 		_RobotRightArm.ClearComponents<ObjectAnimator>();
@@ -237,9 +237,9 @@ public class MainMenuManager3D : MonoBehaviour {
            
 		_Robot.PlayLocalMoveAnimation(_RobotBottomPos, _RobotBottomPos + Vector3.up * 10, 1, 0, ANIMATIONTYPE.easeInOutSine, WRAPMODE.PINGPONG, 3, 2);
        
-		_RobotRightArm.gameObject.PlayLocalRotateAnimation(new Vector3(-90,0,0), new Vector3(-45,0,0), _AnimationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, _AnimationDelayMax);
-		_RobotLeftArm.gameObject.PlayLocalRotateAnimation(new Vector3(-45,0,0), new Vector3(-90,0,0), _AnimationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, _AnimationDelayMax);
-		_RobotHead.gameObject.PlayLocalRotateAnimation(new Vector3(0,10,0), new Vector3(0,-10,0), _AnimationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, _AnimationDelayMax);
+		_RobotRightArm.gameObject.PlayLocalRotateAnimation(new Vector3(-90,0,0), new Vector3(-45,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
+		_RobotLeftArm.gameObject.PlayLocalRotateAnimation(new Vector3(-45,0,0), new Vector3(-90,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
+		_RobotHead.gameObject.PlayLocalRotateAnimation(new Vector3(0,10,0), new Vector3(0,-10,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
 	}
     
 	public void ShowRobot()
@@ -272,15 +272,15 @@ public class MainMenuManager3D : MonoBehaviour {
         
 		StartCoroutine(PlayRocketParticle(7));
         
-		float _DistanceFromObject = 15;
-		float _AltTan = Random.Range(Mathf.PI * 1.2f, Mathf.PI * 1.8f);
+		float distanceFromObject = 15;
+		float angle = Random.Range(Mathf.PI * 1.2f, Mathf.PI * 1.8f);
         
-		Vector3 _Start = new Vector3(Mathf.Cos(_AltTan) * _DistanceFromObject, Mathf.Sin(_AltTan) * _DistanceFromObject, 0);
-		Vector3 _End = new Vector3(Mathf.Cos(_AltTan + Mathf.PI) * _DistanceFromObject, Mathf.Sin(_AltTan + Mathf.PI) * _DistanceFromObject, 0);
+		Vector3 start = new Vector3(Mathf.Cos(angle) * distanceFromObject, Mathf.Sin(angle) * distanceFromObject, 0);
+		Vector3 end = new Vector3(Mathf.Cos(angle + Mathf.PI) * distanceFromObject, Mathf.Sin(angle + Mathf.PI) * distanceFromObject, 0);
         
-		_Rocket.transform.localRotation = Quaternion.Euler(_AltTan * Mathf.Rad2Deg, 270, 0);
+		_Rocket.transform.localRotation = Quaternion.Euler(angle * Mathf.Rad2Deg, 270, 0);
         
-		_Rocket.PlayLocalMoveAnimation(_Start, _End, 8, 0, ANIMATIONTYPE.linear);
+		_Rocket.PlayLocalMoveAnimation(start, end, 8, 0, ANIMATIONTYPE.linear);
 	}
     
 	IEnumerator PlayRocketParticle(float pSeconds)
@@ -1090,10 +1090,10 @@ public class MainMenuManager3D : MonoBehaviour {
 		SaveDataHandler.SaveSettings();
 		
 		ToggleMusic(SaveDataHandler.Data.MusicOn);
-		GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
-		if(_GameBuilder != null)
+		GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+		if(gameBuilder != null)
 		{
-			_GameBuilder.ToggleMusic(SaveDataHandler.Data.MusicOn);
+			gameBuilder.ToggleMusic(SaveDataHandler.Data.MusicOn);
 		}
 		
 		if(SaveDataHandler.Data.MusicOn)
@@ -1416,13 +1416,13 @@ public class MainMenuManager3D : MonoBehaviour {
 			activeNames.Add(GetGoalInfo(goal3, pLevelId, amount3, circular));
 		}
 
-		bool _HasScoreGoal = false;
+		bool hasScoreGoal = false;
 		if((goal1 != 0 && goal2 != 0 && goal3 != 0) ||
 		   (GlobalStaticData.GoalRules[goal1] == "None" && GlobalStaticData.GoalRules[goal2] == "None" && GlobalStaticData.GoalRules[goal3] == "None")
 		  )
 		{
 			_LevelIntroGoalsTextScore.Text = GetGoalInfo(0, pLevelId, scoreArray[0], circular).Key.Value;
-			_HasScoreGoal = true;
+			hasScoreGoal = true;
 		}
 		else
 		{
@@ -1445,7 +1445,7 @@ public class MainMenuManager3D : MonoBehaviour {
 		}
 		
 		
-		if(_HasScoreGoal)
+		if(hasScoreGoal)
 		{
 			switch(activeNames.Count)
 			{
@@ -1617,16 +1617,16 @@ public class MainMenuManager3D : MonoBehaviour {
 			_BoosterPurchaseId = pButton.BoosterID;
 			int boosterAmount = SaveDataHandler.Data.BoosterCounters[pButton.BoosterID];
 			
-			GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+			GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
 			//To make sure that a maximum of only 1 of these 2 boosters can be used
-			if(_GameBuilder != null)
+			if(gameBuilder != null)
 			{
-				if(_GameBuilder.IsMoveRule && _BoosterPurchaseId == 12)
+				if(gameBuilder.IsMoveRule && _BoosterPurchaseId == 12)
 				{
 					return;
 				}
 				
-				if(!_GameBuilder.IsMoveRule && _BoosterPurchaseId == 10)
+				if(!gameBuilder.IsMoveRule && _BoosterPurchaseId == 10)
 				{
 					return;
 				}
@@ -1635,7 +1635,7 @@ public class MainMenuManager3D : MonoBehaviour {
 			if(boosterAmount > 0)
 			{				
 				//Use booster
-				if(_GameBuilder != null)
+				if(gameBuilder != null)
 				{
 					ShowContainer(_MainContainer, false);
 					
@@ -1643,7 +1643,7 @@ public class MainMenuManager3D : MonoBehaviour {
 		         	SaveDataHandler.SaveSettings();
 					pButton.UpdateAmount();
 					
-					_GameBuilder.BoosterUsed(pButton.BoosterID);
+					gameBuilder.BoosterUsed(pButton.BoosterID);
 				}
 			}
 			else
@@ -1877,10 +1877,10 @@ public class MainMenuManager3D : MonoBehaviour {
 	{
 		if(Application.loadedLevel == 1)
 		{
-			GameBuilder _GameBuilder = FindObjectOfType<GameBuilder>();
-			if(_GameBuilder != null)
+			GameBuilder gameBuilder = FindObjectOfType<GameBuilder>();
+			if(gameBuilder != null)
 			{
-				if(!_GameBuilder.IsLevelEnded)
+				if(!gameBuilder.IsLevelEnded)
 					return;
 			}
 			else
@@ -1921,17 +1921,17 @@ public class MainMenuManager3D : MonoBehaviour {
 		if(FacebookUtil.isWebplayer()){
 			productIndex = 0;
 		}
-		GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+		GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
         
-		if(_GameBuilder != null)
+		if(gameBuilder != null)
 		{
-			if(_GameBuilder.IsLevelEnded)
+			if(gameBuilder.IsLevelEnded)
 			{
 				if(pSKU == idArray[10][productIndex]
 					|| pSKU == idArray[12][productIndex]
 				)
 				{
-					_GameBuilder.ConfirmLevelContinue();
+					gameBuilder.ConfirmLevelContinue();
 					return;
 				}
 			}
@@ -1946,7 +1946,7 @@ public class MainMenuManager3D : MonoBehaviour {
 					|| i == 12
 				)
 				{
-					if(_GameBuilder != null)
+					if(gameBuilder != null)
 					{
 						ShowContainer(_MainContainer, false);
 						
@@ -1954,7 +1954,7 @@ public class MainMenuManager3D : MonoBehaviour {
 						
 						SaveDataHandler.SaveSettings();
 
-						_GameBuilder.BoosterUsed(i);
+						gameBuilder.BoosterUsed(i);
 					}
 				}
 				else
@@ -2386,10 +2386,10 @@ public class MainMenuManager3D : MonoBehaviour {
 
 	void PostGameContinueContinueClicked()
 	{
-		GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
-		if(_GameBuilder != null)
+		GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+		if(gameBuilder != null)
 		{
-			if(_GameBuilder.IsMoveRule)
+			if(gameBuilder.IsMoveRule)
 			{
 				GyroPurchases.Instance.PurchaseConsumable("movesbooster_6", "movesbooster_6");
 			}
@@ -2402,10 +2402,10 @@ public class MainMenuManager3D : MonoBehaviour {
     
 	void PostGameContinueGiveUpClicked()
 	{
-		GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
-		if(_GameBuilder != null)
+		GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+		if(gameBuilder != null)
 		{
-			_GameBuilder.ConfirmLevelFailed();
+			gameBuilder.ConfirmLevelFailed();
 		}
 	}
 	
@@ -2586,8 +2586,8 @@ public class MainMenuManager3D : MonoBehaviour {
 		}
 		else if(Application.loadedLevel == 1)
 		{
-			GameBuilder _GameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
-			if(_GameBuilder != null && !_GameBuilder.HasPlacedFirstMove)
+			GameBuilder gameBuilder = FindObjectOfType(typeof(GameBuilder)) as GameBuilder;
+			if(gameBuilder != null && !gameBuilder.HasPlacedFirstMove)
 			{
 				DelayedLoadLevel(0);
 				return;

@@ -101,7 +101,7 @@ public class NewDynamicPath : MonoBehaviour
         int[] triangles = new int[total_triangles];
 
         Vector3 lastRotation = Vector3.zero, currentRotation = Vector3.zero;
-        float _Width = MapManager.Instance.SplineWidth, _Height = MapManager.Instance.SplineHeight;
+        float width = MapManager.Instance.SplineWidth, height = MapManager.Instance.SplineHeight;
 
         //Colors for each line node
 
@@ -122,33 +122,33 @@ public class NewDynamicPath : MonoBehaviour
 
             //Vertices, offset from original positions inside loop
 
-            Vector3[] _Points = new Vector3[4];
-            Vector3[] _PreviousPoints = new Vector3[4];
+            Vector3[] points = new Vector3[4];
+            Vector3[] previousPoints = new Vector3[4];
 
             //Horizontal col
-            _Points[0] = new Vector3(-_Width, -_Height);
-            _Points[1] = new Vector3(-_Width, +_Height);
-            _Points[2] = new Vector3(_Width, +_Height);
-            _Points[3] = new Vector3(_Width, -_Height);
+            points[0] = new Vector3(-width, -height);
+            points[1] = new Vector3(-width, +height);
+            points[2] = new Vector3(width, +height);
+            points[3] = new Vector3(width, -height);
 
-            _PreviousPoints[0] = new Vector3(-_Width, -_Height);
-            _PreviousPoints[1] = new Vector3(-_Width, +_Height);
-            _PreviousPoints[2] = new Vector3(_Width, +_Height);
-            _PreviousPoints[3] = new Vector3(_Width, -_Height);
+            previousPoints[0] = new Vector3(-width, -height);
+            previousPoints[1] = new Vector3(-width, +height);
+            previousPoints[2] = new Vector3(width, +height);
+            previousPoints[3] = new Vector3(width, -height);
 
             if (!_MeshesEnabled[i]) {
                 if (i < _MeshesEnabled.Length - 1 && !_MeshesEnabled[i + 1]) {
-                    _PreviousPoints[0] = Vector3.zero;
-                    _PreviousPoints[1] = Vector3.zero;
-                    _PreviousPoints[2] = Vector3.zero;
-                    _PreviousPoints[3] = Vector3.zero;
+                    previousPoints[0] = Vector3.zero;
+                    previousPoints[1] = Vector3.zero;
+                    previousPoints[2] = Vector3.zero;
+                    previousPoints[3] = Vector3.zero;
                 }
 
                 if (i > 0 && !_MeshesEnabled[i - 1]) {
-                    _Points[0] = Vector3.zero;
-                    _Points[1] = Vector3.zero;
-                    _Points[2] = Vector3.zero;
-                    _Points[3] = Vector3.zero;
+                    points[0] = Vector3.zero;
+                    points[1] = Vector3.zero;
+                    points[2] = Vector3.zero;
+                    points[3] = Vector3.zero;
                 }
             }
 
@@ -161,30 +161,30 @@ public class NewDynamicPath : MonoBehaviour
                 }
             }
 
-            _Points = GetRotatedPoints(_Points, lastRotation);
-            _PreviousPoints = GetRotatedPoints(_PreviousPoints, currentRotation);
+            points = GetRotatedPoints(points, lastRotation);
+            previousPoints = GetRotatedPoints(previousPoints, currentRotation);
 
             lastRotation = currentRotation;
 
-            vertices[i * 16 + 0] = _Points[0] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 1] = _Points[1] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 2] = _Points[2] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 3] = _Points[3] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 0] = points[0] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 1] = points[1] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 2] = points[2] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 3] = points[3] + pPoints[i] - pPoints[0];
 
-            vertices[i * 16 + 4] = _Points[0] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 5] = _Points[1] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 6] = _Points[2] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 7] = _Points[3] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 4] = points[0] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 5] = points[1] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 6] = points[2] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 7] = points[3] + pPoints[i] - pPoints[0];
 
-            vertices[i * 16 + 8] = _PreviousPoints[0] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 9] = _PreviousPoints[1] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 10] = _PreviousPoints[2] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 11] = _PreviousPoints[3] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 8] = previousPoints[0] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 9] = previousPoints[1] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 10] = previousPoints[2] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 11] = previousPoints[3] + pPoints[i] - pPoints[0];
 
-            vertices[i * 16 + 12] = _PreviousPoints[0] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 13] = _PreviousPoints[1] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 14] = _PreviousPoints[2] + pPoints[i] - pPoints[0];
-            vertices[i * 16 + 15] = _PreviousPoints[3] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 12] = previousPoints[0] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 13] = previousPoints[1] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 14] = previousPoints[2] + pPoints[i] - pPoints[0];
+            vertices[i * 16 + 15] = previousPoints[3] + pPoints[i] - pPoints[0];
 
             //Colors of all vertices
 
@@ -329,13 +329,13 @@ public class NewDynamicPath : MonoBehaviour
     Vector3[] GetRotatedPoints(Vector3[] pOrigPoints, Vector3 pRotation) {
         int num_vertices = pOrigPoints.Length;
 
-        Vector3[] _Points = new Vector3[num_vertices];
+        Vector3[] points = new Vector3[num_vertices];
 
         for (int i = 0; i < num_vertices; i++) {
-            _Points[i] = Quaternion.Euler(pRotation) * pOrigPoints[i];
+            points[i] = Quaternion.Euler(pRotation) * pOrigPoints[i];
         }
 
-        return _Points;
+        return points;
     }
 
 
