@@ -203,7 +203,7 @@ public class GameOrb : MonoBehaviour
 				bombOrb.name = "Bomb";
 				bombOrb.transform.parent = transform;
 				bombOrb.transform.localPosition = Vector3.zero;
-				bombOrb.transform.rotation = Quaternion.Euler(-50, -50, 60);
+				bombOrb.transform.rotation = _BombRotation;
 				bombOrb.renderer.material.color = renderer.sharedMaterial.color;
 				bombOrb.renderer.enabled = false;
 				_OtherMeshes.Add(bombOrb);
@@ -242,14 +242,14 @@ public class GameOrb : MonoBehaviour
 			if (pScore > 0)
 			{
 				_TextMesh.ClearAnimations();
-				ObjectExtender.ClearComponents<ObjectAnimator>(_TextMesh.gameObject);
+				_TextMesh.gameObject.ClearComponents<ObjectAnimator>();
 				_TextMesh.Text = pScore.ToString();
 				
 				_TextMesh.transform.parent = transform;
 				_TextMesh.transform.parent = null;
 				_TextMesh.transform.rotation = Quaternion.Euler(90, 0, 0);
 				
-				ObjectExtender.PlayMoveAnimation(_TextMesh.gameObject, transform.position, transform.position + Vector3.up * 1.5f, 1.5f, 0, ANIMATIONTYPE.easeOutSine);
+				_TextMesh.gameObject.PlayMoveAnimation(transform.position, transform.position + Vector3.up * 1.5f, 1.5f, 0, ANIMATIONTYPE.easeOutSine);
 				
 				var white = Color.white;
 				var fade = white;
@@ -257,7 +257,7 @@ public class GameOrb : MonoBehaviour
 				_TextMesh.Color = white;
 				_TextMesh.PlayColorAnimation(white, fade, 1.5f, 0.5f, ANIMATIONTYPE.easeOutSine);
 				
-				ObjectExtender.PlayScaleAnimation(_TextMesh.gameObject, _TextScale, _TextScale * 5, 2, 0, ANIMATIONTYPE.easeOutSine);
+				_TextMesh.gameObject.PlayScaleAnimation(_TextScale, _TextScale * 5, 2, 0, ANIMATIONTYPE.easeOutSine);
 			}
 			return true;
 		}
@@ -280,7 +280,7 @@ public class GameOrb : MonoBehaviour
 		localPos.y = 0;
 		gameObject.transform.localPosition = localPos;
 		
-		ObjectExtender.PlayScaleAnimation(gameObject, _NormalScale, _NormalScale * 0.0001f, popTime, 0, ANIMATIONTYPE.easeOutSine);
+		gameObject.PlayScaleAnimation(_NormalScale, _NormalScale * 0.0001f, popTime, 0, ANIMATIONTYPE.easeOutSine);
 		
 		yield return new WaitForSeconds(popTime);
 		
@@ -339,16 +339,16 @@ public class GameOrb : MonoBehaviour
 		{
 			if (transform.parent == null)
 			{
-				ObjectExtender.PlayLocalMoveAnimation(gameObject, pSpawnPos, localPos, popTime, 0, ANIMATIONTYPE.easeInCubic);
+				gameObject.PlayLocalMoveAnimation(pSpawnPos, localPos, popTime, 0, ANIMATIONTYPE.easeInCubic);
 			}
 			else
 			{
-				ObjectExtender.PlayLocalMoveAnimation(gameObject, transform.parent.InverseTransformPoint(pSpawnPos), localPos, popTime, 0, ANIMATIONTYPE.easeInCubic);			
+				gameObject.PlayLocalMoveAnimation(transform.parent.InverseTransformPoint(pSpawnPos), localPos, popTime, 0, ANIMATIONTYPE.easeInCubic);			
 			}
 		}
 
-		ObjectExtender.PlayScaleAnimation(gameObject, _NormalScale * 0.0001f, _NormalScale * 1.3f, popTime, 0, ANIMATIONTYPE.easeOutSine);
-		ObjectExtender.PlayScaleAnimation(gameObject, _NormalScale * 1.3f, _NormalScale, popTime, popTime, ANIMATIONTYPE.easeInOutSine);
+		gameObject.PlayScaleAnimation(_NormalScale * 0.0001f, _NormalScale * 1.3f, popTime, 0, ANIMATIONTYPE.easeOutSine);
+		gameObject.PlayScaleAnimation(_NormalScale * 1.3f, _NormalScale, popTime, popTime, ANIMATIONTYPE.easeInOutSine);
 			
 		yield return new WaitForSeconds(popTime);
 		
