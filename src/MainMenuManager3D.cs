@@ -416,7 +416,7 @@ public class MainMenuManager3D : MonoBehaviour {
 	IEnumerator SynchSaveFileDownload() {
 		WWW download = new WWW("file:///C:/test.txt");
 		while(!download.isDone) yield return null;
-		Debug.Log ("Data length = " + download.bytes.Length);;
+		Debug.Log ("Data length = " + download.bytes.Length);
 	}
 	
 	void changeCanvasBackground(){
@@ -778,14 +778,8 @@ public class MainMenuManager3D : MonoBehaviour {
 		} else {
 			GyroPurchases.Instance.RequestProductData(androidSKUS.ToArray(), iOSSKUS.ToArray(), out products);
 			
-			string loadingText = "-,--";
-			float debugCounter = 0;
 			while(products.Count == 0)
 			{    
-				debugCounter += Time.deltaTime;
-				if(debugCounter > 1)
-					debugCounter--;
-				
 				yield return null;
 			}
 		}
@@ -1173,7 +1167,7 @@ public class MainMenuManager3D : MonoBehaviour {
 			for(int i = 0 ; i < 15 ; i++)
 			{
 				int levelIndex = i + a * 15;
-				int starsEarned = SaveDataHandler.CheckLevelResult(levelIndex, true, (int)LevelDataHandler.LevelData[levelIndex].BronzeScore, 1);
+				int starsEarned = SaveDataHandler.CheckLevelResult(levelIndex, true, LevelDataHandler.LevelData[levelIndex].BronzeScore, 1);
 
 				if(starsEarned > 0)
 				{
@@ -1780,14 +1774,6 @@ public class MainMenuManager3D : MonoBehaviour {
 			}
             
 			_BoosterPurchaseText.Text = preText + _ProductInfos[GlobalStaticData.BoosterSKUs[pId][useProductId]];
-		}
-		else
-		{
-			string debugText = "****************";
-			foreach(KeyValuePair<string, string> kvp in _ProductInfos)
-			{
-				debugText += kvp.Key + "\n";
-			}
 		}
 
 		DestroyObject(_BoosterPurchaseObject);
@@ -2430,7 +2416,7 @@ public class MainMenuManager3D : MonoBehaviour {
     
 	void BackFunction()
 	{
-		if(_MenuCamera.GetComponent<ObjectAnimator>() != null && _ActiveContainer != null && _ActiveContainer != null && _ActiveContainer.GetComponent<ObjectAnimator>() != null)
+		if(_MenuCamera.GetComponent<ObjectAnimator>() != null && _ActiveContainer != null && _ActiveContainer.GetComponent<ObjectAnimator>() != null)
 			return;
         
 		if(_ActiveContainer == _LevelIntroGoalsContainer)
