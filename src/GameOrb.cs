@@ -328,7 +328,7 @@ public class GameOrb : MonoBehaviour
 				GameObject removedShield = _ShieldMeshes[_ShieldMeshes.Count - 1];
 				_ShieldMeshes.RemoveAt(_ShieldMeshes.Count - 1);
 				
-				StartCoroutine(DestroyShieldSequence(removedShield.gameObject));
+				StartCoroutine(DestroyShieldSequence(removedShield));
 			}
 		}
 
@@ -374,7 +374,7 @@ public class GameOrb : MonoBehaviour
 	{
 		for(int i = 0; i < _ShieldMeshes.Count; i++)
 		{
-			Destroy(_ShieldMeshes[i].gameObject);
+			Destroy(_ShieldMeshes[i]);
 		}
 		_ShieldMeshes.Clear();
 		StopCoroutine("ShieldGyroRotation");

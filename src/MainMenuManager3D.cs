@@ -237,9 +237,9 @@ public class MainMenuManager3D : MonoBehaviour {
            
 		_Robot.PlayLocalMoveAnimation(_RobotBottomPos, _RobotBottomPos + Vector3.up * 10, 1, 0, ANIMATIONTYPE.easeInOutSine, WRAPMODE.PINGPONG, 3, 2);
        
-		_RobotRightArm.gameObject.PlayLocalRotateAnimation(new Vector3(-90,0,0), new Vector3(-45,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
-		_RobotLeftArm.gameObject.PlayLocalRotateAnimation(new Vector3(-45,0,0), new Vector3(-90,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
-		_RobotHead.gameObject.PlayLocalRotateAnimation(new Vector3(0,10,0), new Vector3(0,-10,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
+		_RobotRightArm.PlayLocalRotateAnimation(new Vector3(-90,0,0), new Vector3(-45,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
+		_RobotLeftArm.PlayLocalRotateAnimation(new Vector3(-45,0,0), new Vector3(-90,0,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
+		_RobotHead.PlayLocalRotateAnimation(new Vector3(0,10,0), new Vector3(0,-10,0), animationTime, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, animationDelayMax);
 	}
     
 	public void ShowRobot()
@@ -251,8 +251,8 @@ public class MainMenuManager3D : MonoBehaviour {
         
 		_Robot.PlayLocalMoveAnimation(_RobotBottomPos, _RobotBottomPos + Vector3.up * 10, 1, 0, ANIMATIONTYPE.easeInOutSine);
         
-		_RobotRightArm.gameObject.PlayLocalRotateAnimation(new Vector3(0,0,0), new Vector3(-45,0,0), 1.5f, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, 1);
-		_RobotHead.gameObject.PlayLocalRotateAnimation(new Vector3(0,0,45), new Vector3(0,0,-12), 1.5f, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, 1);
+		_RobotRightArm.PlayLocalRotateAnimation(new Vector3(0,0,0), new Vector3(-45,0,0), 1.5f, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, 1);
+		_RobotHead.PlayLocalRotateAnimation(new Vector3(0,0,45), new Vector3(0,0,-12), 1.5f, 0, ANIMATIONTYPE.linear, WRAPMODE.PINGPONGFOREVER, 1);
 	}
     
 	public void HideRobot()
@@ -465,7 +465,7 @@ public class MainMenuManager3D : MonoBehaviour {
         
 		_IsMenuShown = false;
         
-		_ConnectedToFacebook.gameObject.SetActive(false);
+		_ConnectedToFacebook.SetActive(false);
 		
 		SaveDataHandler.LoadSettings();
 		LevelDataHandler.LoadSettings();
@@ -790,7 +790,7 @@ public class MainMenuManager3D : MonoBehaviour {
 		{
 			for(int i = 0 ; i < failedToContactStoreObjects.Count ; i++)
 			{
-				DestroyObject(failedToContactStoreObjects[i].gameObject);
+				DestroyObject(failedToContactStoreObjects[i]);
 			}
 		}
         
@@ -1014,7 +1014,7 @@ public class MainMenuManager3D : MonoBehaviour {
 			_DidCheckFriends = true;
 		}
 				
-		_ConnectedToFacebook.gameObject.SetActive(true);
+		_ConnectedToFacebook.SetActive(true);
 		_SocialConnectButton.gameObject.SetActive(false);
 		
 		if(FacebookUtil.isWebplayer()){
@@ -2229,14 +2229,14 @@ public class MainMenuManager3D : MonoBehaviour {
             }
         }
 		
-		_ChallengeLockedHinges[0].gameObject.SetActive(!challenge1Data.Completed);
-		_ChallengeUnlockedHinges[0].gameObject.SetActive(challenge1Data.Completed);
+		_ChallengeLockedHinges[0].SetActive(!challenge1Data.Completed);
+		_ChallengeUnlockedHinges[0].SetActive(challenge1Data.Completed);
 		
-		_ChallengeLockedHinges[1].gameObject.SetActive(!challenge2Data.Completed);
-		_ChallengeUnlockedHinges[1].gameObject.SetActive(challenge2Data.Completed);
+		_ChallengeLockedHinges[1].SetActive(!challenge2Data.Completed);
+		_ChallengeUnlockedHinges[1].SetActive(challenge2Data.Completed);
 		
-		_ChallengeLockedHinges[2].gameObject.SetActive(!challenge3Data.Completed);
-		_ChallengeUnlockedHinges[2].gameObject.SetActive(challenge3Data.Completed);
+		_ChallengeLockedHinges[2].SetActive(!challenge3Data.Completed);
+		_ChallengeUnlockedHinges[2].SetActive(challenge3Data.Completed);
 	}
     
 	void UnlockLevelsNowClicked()

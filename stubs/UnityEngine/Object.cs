@@ -255,7 +255,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
