@@ -37,7 +37,7 @@ public class GameBuilder : MonoBehaviour
 
 	private List<int> _GoalIds = new List<int>();
 	private List<int> _GoalAmounts = new List<int>();
-	private int[] _PoppedColors = new int[11];
+	private int[] _PoppedColors = new int[GlobalStaticData.OrbColors.Length];
 	private int[] _Combos = new int[3];
 
 	private static ORBDATA[] _BoosterOrbTypes = {ORBDATA.L, ORBDATA.B, ORBDATA.T};
