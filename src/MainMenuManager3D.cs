@@ -739,7 +739,7 @@ public class MainMenuManager3D : MonoBehaviour {
 		List<string> androidSKUS = new List<string>();
 		List<string> iOSSKUS = new List<string>();
         
-		for(int i = 0 ; i < GlobalStaticData.BoosterSKUs.GetLength(0) ; i++)
+		for(int i = 0 ; i < GlobalStaticData.BoosterSKUs.Length ; i++)
 		{
 			string androidSKU = GlobalStaticData.BoosterSKUs[i][0];
 			string iOSSKU = GlobalStaticData.BoosterSKUs[i][1];
@@ -1923,7 +1923,7 @@ public class MainMenuManager3D : MonoBehaviour {
 			}
 		}
 		
-		for(int i = 0 ; i < idArray.GetLength(0) ; i++)
+		for(int i = 0 ; i < idArray.Length ; i++)
 		{
 			if(idArray[i][productIndex] == pSKU)
 			{
