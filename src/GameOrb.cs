@@ -285,22 +285,17 @@ public class GameOrb : MonoBehaviour
 		yield return new WaitForSeconds(popTime);
 		
 		Type = pNewMode;
+		for	(int i = 0; i < pOldMeshCount; i++)
+		{
+			Destroy(_OtherMeshes[i]);
+		}
+		_OtherMeshes.RemoveRange(0, pOldMeshCount);
 		if (pNewMode == ORBDATA.N)
 		{
-			for	(int i = 0; i < _OtherMeshes.Count; i++)
-			{
-				Destroy(_OtherMeshes[i]);
-			}
-			_OtherMeshes.Clear();
 			renderer.enabled = true;
 		}
 		else
 		{
-			for	(int i = 0; i < pOldMeshCount; i++)
-			{
-				Destroy(_OtherMeshes[i]);
-			}
-			_OtherMeshes.RemoveRange(0, pOldMeshCount);
 			if (_OtherMeshes.Count > 0)
 			{
 				renderer.enabled = false;
